@@ -1,4 +1,4 @@
-// Does the game's part: loads the mod, shows its settings window, then plays one day of a colony.
+// Does the game's part: settings, then a day.
 using RimWorld;
 using Verse;
 using static System.Console;
@@ -12,5 +12,6 @@ var game = new Game { maps = { new Map { wealth = float.Parse(args[0]) } } };
 for (int tick = 0; tick < 60000; tick++)
     game.Tick();
 WriteLine($"Threat points: {StorytellerUtility.DefaultThreatPointsNow(game.maps[0])}");
-WriteLine($"threatScale: {Find.Storyteller.difficulty.threatScale}");
-WriteLine($"adaptationGrowthRateFactorOverZero: {Find.Storyteller.difficulty.adaptationGrowthRateFactorOverZero}");
+var difficulty = Find.Storyteller.difficulty;
+WriteLine($"threatScale: {difficulty.threatScale}");
+WriteLine($"adaptationGrowthRateFactorOverZero: {difficulty.adaptationGrowthRateFactorOverZero}");

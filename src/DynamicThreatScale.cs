@@ -91,6 +91,11 @@ namespace DynamicThreatScale
         public DynamicThreatTicker(Game game)
         {
         }
+        public override void ExposeData()
+        {
+            Scribe_Values.Look<float>(ref originAdaptation, "originAdaptation", 1f);
+            Scribe_Values.Look<bool>(ref adaptationChanged, "adaptationChanged", false);
+        }
         public override void GameComponentTick()
         {
             ticksUntilNextAction--;
@@ -108,7 +113,7 @@ namespace DynamicThreatScale
                 }
 
                 ticksUntilNextAction = 60000;
-                if (GenLocalDate.HourOfDay(Find.CurrentMap) >= 18)
+                if (Find.CurrentMap != null && GenLocalDate.HourOfDay(Find.CurrentMap) >= 18)
                 {
                     // nightCycle limits the boost to one set per evening; it clears again before
                     // hour 18.

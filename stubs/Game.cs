@@ -1,5 +1,4 @@
-// Stand-in for the parts of RimWorld and Unity that the mod calls, and what the host must do for
-// them to run. It is not the game: the settings window is drawn on the console.
+// Stand-in for the parts of RimWorld and Unity that the mod calls, not the game itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,27 +33,20 @@ namespace Verse
     public abstract class Mod
     {
         ModSettings settings;
-        string FilePath => Path.Combine("Config", GetType().Name + ".xml");
+        string FilePath => "Config/" + GetType().Name + ".xml";
         public Mod(ModContentPack content) { }
         public T GetSettings<T>() where T : ModSettings, new()
         {
             settings = new T();
             if (File.Exists(FilePath))
-            {
-                Scribe_Values.node = XElement.Load(FilePath);
-                Scribe_Values.saving = false;
-                settings.ExposeData();
-            }
+                Scribe_Values.Expose(XElement.Load(FilePath), false, settings.ExposeData);
             return (T)settings;
         }
-        // The game calls it when the settings window closes.
+        // Called when the settings window closes.
         public void WriteSettings()
         {
-            Scribe_Values.node = new XElement("settings");
-            Scribe_Values.saving = true;
-            settings.ExposeData();
             Directory.CreateDirectory("Config");
-            Scribe_Values.node.Save(FilePath);
+            Scribe_Values.Expose(new XElement("settings"), true, settings.ExposeData).Save(FilePath);
         }
         public virtual string SettingsCategory() => "";
         public virtual void DoSettingsWindowContents(Rect inRect) { }
@@ -64,6 +56,12 @@ namespace Verse
     {
         internal static XElement node;
         internal static bool saving;
+        internal static XElement Expose(XElement root, bool save, Action exposeData)
+        {
+            (node, saving) = (root, save);
+            exposeData();
+            return root;
+        }
         public static void Look<T>(ref T value, string label, T defaultValue, bool forceSave = false)
         {
             if (saving)
@@ -96,24 +94,26 @@ namespace Verse
 
     public static class Translator
     {
-        // There are no translation files: a key is its own text.
+        // No translations: a key is its own text.
         public static string Translate(this string key, params object[] args) => key;
     }
 
     public static class Find
     {
         public static Storyteller Storyteller => Game.current.storyteller;
-        public static Map CurrentMap => Game.current.maps[0];
+        public static Map CurrentMap => Game.current.maps.FirstOrDefault();
     }
 
     public abstract class GameComponent
     {
         public virtual void GameComponentTick() { }
+        public virtual void ExposeData() { }
     }
 
     public class Map : IIncidentTarget
     {
         public float wealth;
+        public int timeZone;
         public float PlayerWealthForStoryteller => wealth;
     }
 
@@ -124,12 +124,21 @@ namespace Verse
         public List<Map> maps = new List<Map>();
         public int ticksGame;
         readonly List<GameComponent> components;
-        public Game()
+        public Game(XElement saved = null)
         {
             current = this;
             components = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
                 .Where(t => t.IsSubclassOf(typeof(GameComponent)) && !t.IsAbstract)
                 .Select(t => (GameComponent)Activator.CreateInstance(t, this)).ToList();
+            if (saved != null)
+                Scribe_Values.Expose(saved, false, ExposeData);
+        }
+        public XElement Save() => Scribe_Values.Expose(new XElement("game"), true, ExposeData);
+        void ExposeData()
+        {
+            Scribe_Values.Look(ref storyteller.difficulty.adaptationGrowthRateFactorOverZero, "adaptation", 1f);
+            foreach (GameComponent component in components)
+                component.ExposeData();
         }
         public void Tick()
         {
@@ -170,7 +179,7 @@ namespace RimWorld
 
     public static class GenLocalDate
     {
-        // 2,500 ticks an hour, 60,000 a day.
-        public static int HourOfDay(Map map) => Game.current.ticksGame % 60000 / 2500;
+        // 2,500 ticks an hour, 24 hours a day, plus the map's time zone.
+        public static int HourOfDay(Map map) => (Game.current.ticksGame / 2500 + map.timeZone) % 24;
     }
 }

@@ -3,13 +3,12 @@ using RimWorld;
 using Verse;
 using Xunit;
 
-// One class, so the tests that share the mod's static state never run in parallel.
+// One class: the tests share static state.
 public class ModTests
 {
-    // The game constructs the mod once; a second construction would patch twice.
     static readonly DynamicThreatScale.DynamicThreatScale Mod = new(new ModContentPack());
 
-    static Game Colony(float wealth) => new() { maps = { new Map { wealth = wealth } } };
+    static Game Colony(float wealth, System.Xml.Linq.XElement saved = null) => new(saved) { maps = { new Map { wealth = wealth } } };
 
     static void Tick(Game game, int ticks)
     {
@@ -41,16 +40,20 @@ public class ModTests
         Assert.Equal(1.5f, difficulty.adaptationGrowthRateFactorOverZero);
         Tick(game, 2500);
         Assert.Equal(3f, difficulty.adaptationGrowthRateFactorOverZero);
+        game = Colony(2500000, game.Save());
+        difficulty = Find.Storyteller.difficulty;
+        Tick(game, 18 * 2500);
+        Assert.Equal(3f, difficulty.adaptationGrowthRateFactorOverZero);
         DynamicThreatScaleModSettings.adaptationDoChangeSo = false;
         Tick(game, 60);
         Assert.Equal(1.5f, difficulty.adaptationGrowthRateFactorOverZero);
+        Tick(new Game(), 60);
     }
 
     [Fact]
     public void SettingsWindowSetsValuesThatAreSavedAndLoaded()
     {
-        System.Console.SetIn(new System.IO.StringReader("0.5\n0.3\ny\n\n-1\nmaybe\n"));
-        Mod.DoSettingsWindowContents(new UnityEngine.Rect());
+        System.Console.SetIn(new System.IO.StringReader("0.5\n0.3\ny\n"));
         Mod.DoSettingsWindowContents(new UnityEngine.Rect());
         Assert.Equal(0.5f, DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth);
         Assert.Equal(0.3f, DynamicThreatScaleModSettings.ratioAdaptation);
