@@ -21,7 +21,7 @@ namespace DynamicThreatScale
                 // The wealth-to-million ratio is a float, so scaling is smooth, not stepwise.
                 // Example: 2,500,000 wealth at ratio 0.4 gives 1 + 2.5 × 0.4 = 2.0, doubling
                 // threatScale.
-                Find.Storyteller.difficulty.threatScale *= (1 + (target.PlayerWealthForStoryteller / 1000000) * DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth);
+                Find.Storyteller.difficulty.threatScale *= (1 + (target.PlayerWealthForStoryteller / 1000000) * DynamicThreatScaleModSettings.ratioEveryMillionWealth);
             }
         }
 
@@ -36,7 +36,7 @@ namespace DynamicThreatScale
         /// <summary>
         /// Text buffers for the numeric fields keep partial input between frames.
         /// </summary>
-        string ratioEveryHundredThousandWealth;
+        string ratioEveryMillionWealth;
         public DynamicThreatScale(ModContentPack modContent) : base(modContent)
         {
             new Harmony("com.dynamicthreatscale.modauthor").PatchAll();
@@ -50,7 +50,7 @@ namespace DynamicThreatScale
             Rect rectTemp = new Rect(inRect);
             rectTemp.height = 50f;
             rectTemp.x = 0f;
-            Widgets.TextFieldNumericLabeled<float>(rectTemp, "每百万财富带来的威胁规模(ThreatScaleEveryMillion)".Translate(string.Format("Min=0f")), ref DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth, ref this.ratioEveryHundredThousandWealth, 0.0f, 1000000000f);
+            Widgets.TextFieldNumericLabeled<float>(rectTemp, "每百万财富带来的威胁规模(ThreatScaleEveryMillion)".Translate(string.Format("Min=0f")), ref DynamicThreatScaleModSettings.ratioEveryMillionWealth, ref this.ratioEveryMillionWealth, 0.0f, 1000000000f);
             rectTemp.y = 60;
             Widgets.TextFieldNumericLabeled<float>(rectTemp, "适应性点数增幅(AdaptationRatio)".Translate(string.Format("Min=0f")), ref DynamicThreatScaleModSettings.ratioAdaptation, ref this.ratioAdaptation, 0.0f, 1000000000f);
             rectTemp.y = 120f;
@@ -64,7 +64,7 @@ namespace DynamicThreatScale
         public static DynamicThreatScaleModSettings Instance;
         public static bool adaptationDoChangeSo=false;
         public static float ratioAdaptation = 0.4f;
-        public static float ratioEveryHundredThousandWealth = 0.4f;
+        public static float ratioEveryMillionWealth = 0.4f;
         public DynamicThreatScaleModSettings()
         {
             DynamicThreatScaleModSettings.Instance = this;
@@ -76,7 +76,7 @@ namespace DynamicThreatScale
         public override void ExposeData()
         {
             Scribe_Values.Look<bool>(ref DynamicThreatScaleModSettings.adaptationDoChangeSo, "adaptationDoChangeSo", false);
-            Scribe_Values.Look<float>(ref DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth, "ratioEveryHundredThousandWealth", 0.4f, false);
+            Scribe_Values.Look<float>(ref DynamicThreatScaleModSettings.ratioEveryMillionWealth, "ratioEveryHundredThousandWealth", 0.4f, false);
             Scribe_Values.Look<float>(ref DynamicThreatScaleModSettings.ratioAdaptation, "ratioAdaptation", 0.4f, false);
         }
 

@@ -20,9 +20,9 @@ public class ModTests
     public void ThreatPointsAreBoostedByWealthForTheCallOnly()
     {
         Map map = Colony(2500000).maps[0];
-        DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth = 0f;
+        DynamicThreatScaleModSettings.ratioEveryMillionWealth = 0f;
         float plain = StorytellerUtility.DefaultThreatPointsNow(map);
-        DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth = 0.4f;
+        DynamicThreatScaleModSettings.ratioEveryMillionWealth = 0.4f;
         Assert.Equal(2 * plain, StorytellerUtility.DefaultThreatPointsNow(map));
         Assert.Equal(1f, Find.Storyteller.difficulty.threatScale);
         Assert.Equal(1000000f, StorytellerUtility.DefaultThreatPointsNow(Colony(1000000).maps[0]));
@@ -55,7 +55,7 @@ public class ModTests
     {
         System.Console.SetIn(new System.IO.StringReader("0.5\n0.3\ny\n"));
         Mod.DoSettingsWindowContents(new UnityEngine.Rect());
-        Assert.Equal(0.5f, DynamicThreatScaleModSettings.ratioEveryHundredThousandWealth);
+        Assert.Equal(0.5f, DynamicThreatScaleModSettings.ratioEveryMillionWealth);
         Assert.Equal(0.3f, DynamicThreatScaleModSettings.ratioAdaptation);
         Assert.True(DynamicThreatScaleModSettings.adaptationDoChangeSo);
         Mod.WriteSettings();
