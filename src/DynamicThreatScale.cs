@@ -50,11 +50,11 @@ namespace DynamicThreatScale
             Rect rectTemp = new Rect(inRect);
             rectTemp.height = 50f;
             rectTemp.x = 0f;
-            Widgets.TextFieldNumericLabeled<float>(rectTemp, "每百万财富带来的威胁规模(ThreatScaleEveryMillion)".Translate(string.Format("Min=0f")), ref DynamicThreatScaleModSettings.ratioEveryMillionWealth, ref this.ratioEveryMillionWealth, 0.0f, 1000000000f);
+            Widgets.TextFieldNumericLabeled<float>(rectTemp, "每百万财富带来的威胁规模(ThreatScaleEveryMillion)".Translate("Min=0f"), ref DynamicThreatScaleModSettings.ratioEveryMillionWealth, ref this.ratioEveryMillionWealth, 0.0f, 1000000000f);
             rectTemp.y = 60;
-            Widgets.TextFieldNumericLabeled<float>(rectTemp, "适应性点数增幅(AdaptationRatio)".Translate(string.Format("Min=0f")), ref DynamicThreatScaleModSettings.ratioAdaptation, ref this.ratioAdaptation, 0.0f, 1000000000f);
+            Widgets.TextFieldNumericLabeled<float>(rectTemp, "适应性点数增幅(AdaptationRatio)".Translate("Min=0f"), ref DynamicThreatScaleModSettings.ratioAdaptation, ref this.ratioAdaptation, 0.0f, 1000000000f);
             rectTemp.y = 120f;
-            Widgets.CheckboxLabeled(rectTemp, "适应性点数是否随财富值增幅(AdaptationCouldDoChange)".Translate(), ref DynamicThreatScaleModSettings.adaptationDoChangeSo, false, null, (Texture2D)null, false);
+            Widgets.CheckboxLabeled(rectTemp, "适应性点数是否随财富值增幅(AdaptationCouldDoChange)".Translate(), ref DynamicThreatScaleModSettings.adaptationDoChangeSo, false, null, null, false);
             rectTemp.y = 180f;
         }
     }
